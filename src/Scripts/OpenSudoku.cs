@@ -37,8 +37,8 @@ public class OpenSudoku : MonoBehaviour {
 	{
 		if (difficulty == 0)
 		{
-			ApplicationModel.GridIsResumed = true;
 			bool load = SaveLoad.Instance.GridLoad();
+			ApplicationModel.GridIsResumed = load;
 			if (load)
 			{
 				ApplicationModel.Mode = SaveLoad.Instance.GridToLoad.Mode;

@@ -20,3 +20,57 @@ public enum ButtonCommands
     Number9,
     Clear,
 }
+
+public enum Mode
+{
+    Normal,
+    TimeAttack,
+    Creation
+}
+
+public enum RankedMode
+{
+    None,
+    NoPower,
+    WithPower,
+    Unranked = None
+}
+
+public enum PowerCommands
+{
+    Power1,
+    Power2,
+    Power3,
+    Power4,
+    Power5
+}
+
+public enum WriteNumberMode
+{
+    Normal,
+    NeverSwitchToMaximize,
+    Replace
+}
+
+public enum NumberState
+{
+    Idle,
+    Show,
+    Hide,
+    Black,
+    UnBlack
+}
+
+public enum GridAction
+{
+    AddMaxi,
+    AddMini,
+    Remove,
+    ReplaceMaxi,
+    ReplaceMini,
+    Clear,
+    Place = AddMaxi,
+    PlacePenciled = AddMini,
+    PlaceAll = ReplaceMaxi,
+    PlaceAllPenciled = ReplaceMini
+}

@@ -259,6 +259,7 @@ public class Cell
     }
     private void RemoveNumber(int number)
     {
+        bool wasMaximized = _oneNumberMaximized;
         if (number != 0)
         {
             _animationObjects.Hide(number);
@@ -277,7 +278,7 @@ public class Cell
 
         if (!GridScript.Instance.IsUpdatingFromCurrentGrid)
         {
-            GridScript.Instance.CurrentGridRemoveNumberToCell(_col, _row, number, _oneNumberMaximized);
+            GridScript.Instance.CurrentGridRemoveNumberToCell(_col, _row, number, wasMaximized);
         }
     }
 

@@ -45,7 +45,7 @@ public class CellAnimationObjects
         _numberAnimators = new NumberAnimator[9];
         for(int i = 0; i < 9; i++)
         {
-            _numberAnimators[i] = new NumberAnimator(resources[i], resourcesPleins[i], script);
+            _numberAnimators[i] = new NumberAnimator(resources[i + 1], resourcesPleins[i], script);
         }
         _errorSpritePlein = Resources.Load<Sprite>("Sprites/selection");
         _errorSpriteSquare = Resources.Load<Sprite>("Sprites/selection pour anim");

@@ -1,0 +1,5 @@
+public interface IThreadingJobManager
+{
+    void PreLoad();
+    void WaitLoadAndApply();
+}
