@@ -90,9 +90,10 @@ public class GameSceneTests : HostTest
         int a = Candidates(col, row)[0], b = Candidates(col, row)[1];
         Enter(col, row, a);
         Enter(col, row, b);
+        Enter(col, row, b);
         Enter(col, row, 0);
 
-        string[] expected = { ".", "(" + a + b + ")", a.ToString(), "." };
+        string[] expected = { ".", a.ToString(), "(" + a + b + ")", a.ToString(), "." };
         for (int i = 1; i < expected.Length; i++)
         {
             Play("click Undo");
@@ -104,7 +105,7 @@ public class GameSceneTests : HostTest
             Play("click Redo");
             Assert.Equal(expected[i], Numbers(col, row));
         }
-        Play("click Undo");
+        Play("click Undo", "click Undo");
         Assert.Equal(new[] { a, b }, CurrentGrid.CurrentGrid[col, row].Possibilities);
     }
 

@@ -29,20 +29,21 @@ public class MenuTests : HostTest
         Assert.Equal("music", Find("Menu").GetComponent<AudioSource>().clip.name);
         Assert.Equal("select0", ResourcesContainer.Instance.Select0.name);
 
+        // Once the cache is full, nothing more is added to it.
         GridCache cache = ReadGridCache();
-        for (int i = 0; i < 60 && cache.EasyGrids.Count == 0; i++)
+        for (int i = 0; i < 120 && new[] { cache.EasyGrids, cache.MediumGrids, cache.HardGrids, cache.DevilGrids }.Any(g => g.Count < 10); i++)
         {
             System.Threading.Thread.Sleep(1000);
             cache = ReadGridCache();
         }
-        Assert.NotEmpty(cache.EasyGrids);
+        Assert.Equal(10, cache.EasyGrids.Count);
 
         Play("click Easy");
         Assert.Contains(CurrentGrid.GridSolution.ToString(), cache.EasyGrids.Select(g => g.GridSolution.ToString()));
     }
 
     [Fact]
-    public void TheSoundSettingIsKeptAndSilencesTheGame()
+    public void TheSoundSettingIsKeptAndSilencesTheSounds()
     {
         Assert.Contains("sound: select0", Play("click Tips"));
         Play("click Sound");
