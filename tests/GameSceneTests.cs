@@ -193,6 +193,7 @@ public class GameSceneTests : HostTest
         float time = ApplicationModel.Timer.GetCurrentTimeToDisplay();
         int reward = CreditManager.Instance.LastWonCredits;
         Assert.Contains("sound: victorySound", output);
+        Assert.Contains("numbers done: 1 2 3 4 5 6 7 8 9", Play("show"));
         Assert.NotNull(Find("GameOverPanel"));
         Assert.True(reward >= CreditManager.REWARD_EASY);
         Assert.Equal(1000 + reward, Credits);
