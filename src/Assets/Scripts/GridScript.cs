@@ -111,9 +111,14 @@ public class GridScript : MonoBehaviour
         return _cells.Cast<Cell>();
     }
 
+    private static bool HoldsOneBigNumber(Cell cell)
+    {
+        return cell.SolutionIsChosen() && cell.GetNumbersDisplayed().Count == 1;
+    }
+
     private static bool HoldsBigNumber(Cell cell, int number)
     {
-        return cell.SolutionIsChosen() && cell.GetNumbersDisplayed().Count == 1 && cell.GetNumbersDisplayed()[0] == number;
+        return HoldsOneBigNumber(cell) && cell.GetNumbersDisplayed()[0] == number;
     }
 
     internal void CurrentGridAddNumberToCell(int col, int row, int number, bool isMaximized)
@@ -211,10 +216,9 @@ public class GridScript : MonoBehaviour
 
     internal void SetCellAsFrozen(int col, int row)
     {
-        Cell cell = _cells[col, row];
-        if (cell.GetNumbersDisplayed().Count == 1 && cell.SolutionIsChosen())
+        if (HoldsOneBigNumber(_cells[col, row]))
         {
-            cell.FrozeCell(true);
+            _cells[col, row].FrozeCell(true);
         }
     }
 
@@ -251,7 +255,7 @@ public class GridScript : MonoBehaviour
     internal void ApplyPowerReducePossibilities(GridObject gridReduced)
     {
         MemoryActionManager.Instance.StartAddingMemoryActionsInBulk();
-        foreach (var cell in AllCells().Where(c => !(c.GetNumbersDisplayed().Count == 1 && c.SolutionIsChosen())))
+        foreach (var cell in AllCells().Where(c => !HoldsOneBigNumber(c)))
         {
             cell.SetNumbers(gridReduced[cell.GetCol(), cell.GetRow()].Possibilities, WriteNumberMode.NeverSwitchToMaximize);
         }
@@ -275,7 +279,7 @@ public class GridScript : MonoBehaviour
     public void CheckAndStartGameOver()
     {
         List<int> colsInError, rowsInError;
-        if (_isGameOver || AllCells().Any(cell => cell.GetNumbersDisplayed().Count != 1 || !cell.SolutionIsChosen())
+        if (_isGameOver || !AllCells().All(HoldsOneBigNumber)
             || !CurrentGridIsValid(out colsInError, out rowsInError))
         {
             return;
