@@ -191,11 +191,6 @@ namespace UnityEngine
             return gameObject.GetComponent<T>();
         }
 
-        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
-        {
-            return gameObject.GetComponentsInChildren<T>(includeInactive);
-        }
-
         internal virtual Component CopyTo(GameObject owner)
         {
             var copy = (Component)ShallowCopy();

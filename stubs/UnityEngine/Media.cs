@@ -151,21 +151,17 @@ namespace UnityEngine
     {
         private static readonly Dictionary<string, Object> _loaded = new Dictionary<string, Object>();
         private static readonly string Root = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Resources");
+        private static readonly string[] Files = Directory.GetFiles(Root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal).ToArray();
 
         public static T Load<T>(string path) where T : Object
         {
-            var file = AllFiles().FirstOrDefault(f => AssetPath(f) == path);
+            var file = Files.FirstOrDefault(f => AssetPath(f) == path);
             return file == null ? null : Get<T>(file);
         }
 
         public static T[] LoadAll<T>(string path) where T : Object
         {
-            return AllFiles().Where(f => AssetPath(f).StartsWith(path + "/")).Select(Get<T>).ToArray();
-        }
-
-        private static IEnumerable<string> AllFiles()
-        {
-            return Directory.GetFiles(Root, "*", SearchOption.AllDirectories).OrderBy(f => f, StringComparer.Ordinal);
+            return Files.Where(f => AssetPath(f).StartsWith(path + "/")).Select(Get<T>).ToArray();
         }
 
         private static string AssetPath(string file)
