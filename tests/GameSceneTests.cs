@@ -212,6 +212,8 @@ public class GameSceneTests : HostTest
     {
         Play("click TimeAttack");
         Assert.Equal("0:59", TextOf("Timer"));
+        var done = Enumerable.Range(1, 9).Where(n => AllCells().Count(c => CurrentGrid.CurrentGrid[c[0], c[1]].IsStartingCell && Solution(c[0], c[1]) == n) == 9);
+        Assert.Contains("numbers done: " + string.Join(" ", done) + Environment.NewLine, Play("show"));
         FillSolution();
 
         Assert.Equal(1, ApplicationModel.TimeAttackLevel);

@@ -104,6 +104,10 @@ public class GridScript : MonoBehaviour
     internal void SetCellInGrid(Cell cell, int col, int row)
     {
         _cells[col, row] = cell;
+        if (AllCells().All(c => c != null))
+        {
+            UpdateNumberIsOverState();
+        }
     }
 
     private IEnumerable<Cell> AllCells()
