@@ -135,7 +135,7 @@ public static class Host
         Console.WriteLine("numbers done: " + string.Join(" ", done.Select(n => n.name.Replace("Button", ""))));
         for (int row = 0; row < 9; row++)
         {
-            Console.WriteLine(string.Concat(Enumerable.Range(0, 9).Select(col => CellToken(GameObject.Find("Cell " + col + " " + row)).PadRight(8))).TrimEnd());
+            Console.WriteLine(string.Concat(Enumerable.Range(0, 9).Select(col => CellToken(GameObject.Find("Cell " + col + " " + row)).PadRight(7) + " ")).TrimEnd());
         }
     }
 
