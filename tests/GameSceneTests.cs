@@ -115,7 +115,7 @@ public class GameSceneTests : HostTest
         Play("click Easy");
         var wrongCell = OpenCells().First(c => Candidates(c[0], c[1]).Count >= 2);
         int wrong = Candidates(wrongCell[0], wrongCell[1]).First(n => n != Solution(wrongCell[0], wrongCell[1]));
-        var rightCell = OpenCells().First(c => c[0] != wrongCell[0] && c[1] != wrongCell[1]);
+        var rightCell = OpenCells().First(c => c[0] != wrongCell[0] && c[1] != wrongCell[1] && !Involved(wrongCell[0], wrongCell[1], c[0], c[1]));
         Enter(wrongCell[0], wrongCell[1], wrong);
         Enter(rightCell[0], rightCell[1], Solution(rightCell[0], rightCell[1]));
 
