@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
 using UnityEngine;
 using UnityEngine.UI;
@@ -8,18 +9,22 @@ using Xunit;
 
 public class MenuTests : HostTest
 {
+    // Read under the lock that the creation thread saves under: a save while the file is open would empty it.
     private static GridCache ReadGridCache()
     {
-        try
+        lock (typeof(GridCacheManager).GetField("_gridCache", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(GridCacheManager.Instance))
         {
-            using (var file = File.OpenRead(Path.Combine(Application.persistentDataPath, "gridCache.sg")))
+            try
             {
-                return (GridCache)new BinaryFormatter().Deserialize(file);
+                using (var file = File.OpenRead(Path.Combine(Application.persistentDataPath, "gridCache.sg")))
+                {
+                    return (GridCache)new BinaryFormatter().Deserialize(file);
+                }
             }
-        }
-        catch (Exception)
-        {
-            return new GridCache();
+            catch (Exception)
+            {
+                return new GridCache();
+            }
         }
     }
 
