@@ -110,6 +110,26 @@ public class GameSceneTests : HostTest
     }
 
     [Fact]
+    public void UndoGoesBackAHundredStepsAtMost()
+    {
+        Play("click Easy");
+        var x = OpenCells().First(cell => Candidates(cell[0], cell[1]).Count >= 2);
+        var y = OpenCells().First(cell => cell[0] != x[0] && cell[1] != x[1] && !Involved(x[0], x[1], cell[0], cell[1]));
+        int a = Candidates(x[0], x[1])[0], b = Candidates(x[0], x[1])[1], c = Candidates(y[0], y[1])[0];
+        // 100 steps in x: a, then b pencilled and taken back in turn; 100 in y: c and clear in turn.
+        Play("cell " + x[0] + " " + x[1], "click Button" + a);
+        Play(Enumerable.Repeat("click Button" + b, 99).ToArray());
+        Play("cell " + y[0] + " " + y[1]);
+        Play(Enumerable.Range(0, 100).Select(i => i % 2 == 0 ? "click Button" + c : "click ButtonClear").ToArray());
+
+        Play("click Undo");
+        Assert.Equal(c.ToString(), Numbers(y[0], y[1]));
+        Play(Enumerable.Repeat("click Undo", 100).ToArray());
+        Assert.Equal(".", Numbers(y[0], y[1]));
+        Assert.Equal("(" + a + b + ")", Numbers(x[0], x[1]));
+    }
+
+    [Fact]
     public void VerifyMarksAndMinimizesWrongCellsAndFreezesRightOnes()
     {
         Play("click Easy");

@@ -60,7 +60,7 @@ public class MemoryActionManager
     private void StopAddingMemoryAction()
     {
         _currentMemorySlot = _currentMaxMemorySlot;
-        _currentMinMemorySlot = _currentMaxMemorySlot < NB_MAX_MEMORY ? 0 : _currentMaxMemorySlot % NB_MAX_MEMORY;
+        _currentMinMemorySlot = System.Math.Max(_currentMinMemorySlot, _currentMaxMemorySlot - NB_MAX_MEMORY);
     }
 
 
