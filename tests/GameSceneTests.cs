@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -225,6 +226,17 @@ public class GameSceneTests : HostTest
         Assert.InRange(record, 0, time);
         Assert.Equal(UIScripts.FormatTimerString(record), TextOf("Record Easy"));
         Assert.Equal((1000 + reward).ToString(), TextOf("Credits"));
+    }
+
+    [Fact]
+    public void ACorruptRecordsFileLoadsNoRecordAndTheNextRecordReplacesIt()
+    {
+        File.WriteAllBytes(Path.Combine(Application.persistentDataPath, "records"), new byte[] { 1, 2, 3, 4 });
+        var saveLoad = new SaveLoad();
+        Assert.Equal(-1, saveLoad.RecordsData.GetRecord(Mode.Normal, Difficulty.Easy));
+
+        saveLoad.RecordsTrySaveNewRecords(Mode.Normal, Difficulty.Easy, 42);
+        Assert.Equal(42, new SaveLoad().RecordsData.GetRecord(Mode.Normal, Difficulty.Easy));
     }
 
     [Fact]

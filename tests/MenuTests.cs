@@ -1,4 +1,5 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
@@ -45,6 +46,28 @@ public class MenuTests : HostTest
 
         Play("click Easy");
         Assert.Contains(CurrentGrid.GridSolution.ToString(), cache.EasyGrids.Select(g => g.GridSolution.ToString()));
+    }
+
+    [Fact]
+    public void ACorruptGridCacheIsDroppedAndANewGameStarts()
+    {
+        string data = Path.Combine(Path.GetTempPath(), "sudoku-tests-" + Guid.NewGuid());
+        Directory.CreateDirectory(data);
+        File.WriteAllBytes(Path.Combine(data, "gridCache.sg"), new byte[] { 1, 2, 3, 4 });
+        var start = new ProcessStartInfo("mono", "\"" + Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SudokuHost.exe") + "\"")
+        {
+            UseShellExecute = false, RedirectStandardInput = true, RedirectStandardOutput = true
+        };
+        start.EnvironmentVariables["SUDOKU_DATA"] = data;
+        using (var host = Process.Start(start))
+        {
+            host.StandardInput.WriteLine("click Easy");
+            host.StandardInput.WriteLine("show");
+            host.StandardInput.Close();
+            string output = host.StandardOutput.ReadToEnd();
+            host.WaitForExit();
+            Assert.Contains("scene: game", output);
+        }
     }
 
     [Fact]

@@ -32,7 +32,7 @@ public class SaveLoad
 
     public void RecordsTrySaveNewRecords(Mode mode, Difficulty difficulty, float newRecord)
     {
-        bool isSaveNeeded = RecordsData.TrySetNewRecord(ApplicationModel.Mode, ApplicationModel.Difficulty, newRecord);
+        bool isSaveNeeded = RecordsData.TrySetNewRecord(mode, difficulty, newRecord);
         if (isSaveNeeded)
         {
             BinaryFormatter bf = new BinaryFormatter();
@@ -49,8 +49,18 @@ public class SaveLoad
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new RecordsBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/records", FileMode.Open);
-            RecordsData = (RecordsData)bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                RecordsData = (RecordsData)bf.Deserialize(file);
+            }
+            catch (Exception)
+            {
+                return false;
+            }
+            finally
+            {
+                file.Close();
+            }
             return true;
         }
         return false;
@@ -81,8 +91,14 @@ public class SaveLoad
             BinaryFormatter bf = new BinaryFormatter();
             bf.Binder = new GridBinder();
             FileStream file = File.Open(Application.persistentDataPath + "/savedGrid.sg", FileMode.Open);
-            this.GridToLoad = (ExtendedGridObject)bf.Deserialize(file);
-            file.Close();
+            try
+            {
+                this.GridToLoad = (ExtendedGridObject)bf.Deserialize(file);
+            }
+            finally
+            {
+                file.Close();
+            }
             return true;
         }
         return false;

@@ -52,6 +52,10 @@ public class GridCacheManager
 				{
 					_gridCache = new GridCache();
 				}
+				catch (Exception)
+				{
+					_gridCache = new GridCache();
+				}
 				finally
 				{
 					file.Close();
