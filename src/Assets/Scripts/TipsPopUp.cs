@@ -96,7 +96,7 @@ public class TipsPopUp : MonoBehaviour
                 description = LocalizationManager.Instance.GetResourceString("Tip2");
                 break;
             case 3:
-                imageDescriptionPath.Add("Sprites/Help/tip2_0");
+                imageDescriptionPath.Add("Sprites/Help/tip3_0");
                 imageDescriptionPath.Add("Sprites/Help/tip3_1");
                 imageDescriptionPath.Add("Sprites/Help/tip3_2");
                 description = LocalizationManager.Instance.GetResourceString("Tip3");

@@ -144,7 +144,7 @@ public class StoredCreditManager : CreditManagerBase
         {
             credits = 100;
             SaveCredits(credits);
-            return false;
+            return true;
         }
     }
 

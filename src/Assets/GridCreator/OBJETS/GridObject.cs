@@ -82,6 +82,10 @@ namespace Assets
 							}
 						}
 					}
+					else
+					{
+						t.Add(copyGrid[col, row].Clone());
+					}
 				}
 				_grid.Add(t);
 			}

@@ -9,6 +9,10 @@ namespace Assets
 		int _version_in_error;
 		List<GridObject> _gridVersionned;
 		bool IN_ERROR; // Tell us if we submit an error submission
+		[System.ThreadStatic]
+		static System.Random _rand;
+
+		static System.Random Rand { get { return _rand ?? (_rand = new System.Random()); } }
 
 		public GridObjectVersionned(GridObject grid, bool toClone = false)
 		{
@@ -179,7 +183,7 @@ namespace Assets
 				}
 				return false;
 			}
-			var rand = new System.Random();
+			var rand = Rand;
 			int listX = rand.Next(0, randomListX.Count);
 			int listY = randomListY[listX][rand.Next(0, randomListY[listX].Count)];
 			ChosenX.Add(randomListX[listX]);
@@ -189,7 +193,7 @@ namespace Assets
 
 		internal bool ChooseNextXAndYByPossibility()
 		{
-			var rand = new System.Random();
+			var rand = Rand;
 			var xChosen = rand.Next(0, 9);
 			var yChosen = rand.Next(0, 9);
 			var xMax = xChosen;
@@ -253,11 +257,14 @@ namespace Assets
 			}
 			if (randomListX.Count == 0)
 			{
-				ChosenX.Add(ChosenX.Last());
-				ChosenY.Add(ChosenY.Last());
+				if (ChosenX.Any())
+				{
+					ChosenX.Add(ChosenX.Last());
+					ChosenY.Add(ChosenY.Last());
+				}
 				return false;
 			}
-			var rand = new System.Random();
+			var rand = Rand;
 			int listX = rand.Next(0, randomListX.Count);
 			int listY = randomListY[listX][rand.Next(0, randomListY[listX].Count)];
 			ChosenX.Add(randomListX[listX]);

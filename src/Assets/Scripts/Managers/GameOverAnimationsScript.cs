@@ -170,7 +170,7 @@ public class GameOverAnimationsScript : MonoBehaviour
             TimeMin0.gameObject.SetActive(false);
         }
 
-        if(_timeDigitMin1 <= 0)
+        if(_timeDigitMin0 <= 0 && _timeDigitMin1 <= 0)
         {
             TimeMin1.gameObject.SetActive(false);
         }

@@ -88,7 +88,8 @@ public class ExtendedGridObject
             GridSolution = GridSolution.Clone(),
             Mode = Mode,
             Difficulty = Difficulty,
-            _elapsedGameTime = _elapsedGameTime
+            _elapsedGameTime = _elapsedGameTime,
+            _timeToSubstract = _timeToSubstract
         };
         return cloneGrid;
     }

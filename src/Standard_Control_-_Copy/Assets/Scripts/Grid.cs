@@ -774,7 +774,7 @@ public static class Grid
         currentGridClone.FillNonOneSolutionCellsWithPossibilities();
         if (!GridHelper.EraseFromStartingCells(currentGridClone))
         {
-            
+            return true;
         }
 
         for (int i = 0; i < 9; i++)

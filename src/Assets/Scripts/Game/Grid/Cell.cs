@@ -205,7 +205,7 @@ public class Cell
 
     internal void AddNumber(int number, bool forceMinimize)
     {
-        if (forceMinimize || _numbers.Count > 1)
+        if (forceMinimize || _numbers.Count > 0)
         {
             UpdateOneNumberMaximized(false);
         }
