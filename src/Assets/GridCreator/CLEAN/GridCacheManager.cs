@@ -48,10 +48,6 @@ public class GridCacheManager
 				{
 					_gridCache = (GridCache)bf.Deserialize(file);
 				}
-				catch (EndOfStreamException)
-				{
-					_gridCache = new GridCache();
-				}
 				catch (Exception)
 				{
 					_gridCache = new GridCache();
