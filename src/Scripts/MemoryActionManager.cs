@@ -74,7 +74,7 @@ public class MemoryActionManager
             }
             var numbers1 = new List<int>() { number };
             var numbers2 = new List<int>() { number };
-            var actionSetData = new MemoryActionData(isMaximized ? GridAction.Place : GridAction.PlacePenciled, x, y, numbers1);
+            var actionSetData = new MemoryActionData(isMaximized ? GridAction.AddMaxi : GridAction.AddMini, x, y, numbers1);
             var actionRemoveData = new MemoryActionData(GridAction.Remove, x, y, numbers2);
 
             _memoryActionsNext[GetMemorySlot(_currentMaxMemorySlot)].Add(actionSetData);
@@ -101,7 +101,7 @@ public class MemoryActionManager
             numbersList.AddRange(numbers);
 
             MemoryActionData actionClearData = new MemoryActionData(GridAction.Clear, x, y, mtyList);
-            MemoryActionData actionSetAllData = new MemoryActionData(wasMaximized ? GridAction.PlaceAll : GridAction.PlaceAllPenciled, x, y, numbersList);
+            MemoryActionData actionSetAllData = new MemoryActionData(wasMaximized ? GridAction.ReplaceMaxi : GridAction.ReplaceMini, x, y, numbersList);
 
             _memoryActionsNext[GetMemorySlot(_currentMaxMemorySlot)].Add(actionClearData);
             _memoryActionsPrevious[GetMemorySlot(_currentMaxMemorySlot)].Insert(0, actionSetAllData);
@@ -123,7 +123,7 @@ public class MemoryActionManager
             var numbers1 = new List<int>() { number };
             var numbers2 = new List<int>() { number };
             var actionRemoveData = new MemoryActionData(GridAction.Remove, x, y, numbers1);
-            var actionSetData = new MemoryActionData(wasMaximized ? GridAction.Place : GridAction.PlacePenciled, x, y, numbers2);
+            var actionSetData = new MemoryActionData(wasMaximized ? GridAction.AddMaxi : GridAction.AddMini, x, y, numbers2);
             _memoryActionsNext[GetMemorySlot(_currentMaxMemorySlot)].Add(actionRemoveData);
             _memoryActionsPrevious[GetMemorySlot(_currentMaxMemorySlot)].Insert(0, actionSetData);
 

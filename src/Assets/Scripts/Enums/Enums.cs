@@ -32,8 +32,7 @@ public enum RankedMode
 {
     None,
     NoPower,
-    WithPower,
-    Unranked = None
+    WithPower
 }
 
 public enum PowerCommands
@@ -68,9 +67,5 @@ public enum GridAction
     Remove,
     ReplaceMaxi,
     ReplaceMini,
-    Clear,
-    Place = AddMaxi,
-    PlacePenciled = AddMini,
-    PlaceAll = ReplaceMaxi,
-    PlaceAllPenciled = ReplaceMini
+    Clear
 }

@@ -124,7 +124,7 @@ public class GameOverAnimationsScript : MonoBehaviour
                     StartNextTimeDigit();
                     if (_nextTimeDigit > 4)
                     {
-                        if (ApplicationModel.RankedMode == RankedMode.Unranked)
+                        if (ApplicationModel.RankedMode == RankedMode.None)
                             StartRewardAnimation();
                         else
                             ShowLeaderboardButton.SetActive(true);
