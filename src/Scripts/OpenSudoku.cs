@@ -10,13 +10,13 @@ public class OpenSudoku : MonoBehaviour {
 		{
 			ApplicationModel.RankedMode = RankedMode.WithPower;
 			difficulty -= 20;
-			CreditsModalPanel.Instance().ChoiceNewRankedGrid("RankedWithPower", "RankedWithPowerDescription", 200, PayAndLoadNewSudoku, difficulty);
+			CreditsModalPanel.Instance().ChoiceNewRankedGrid("RankedWithPower", "RankedWithPowerDescription", CreditManager.COST_RANKED_WITH_POWER, PayAndLoadNewSudoku, difficulty);
 		}
 		else if ((difficulty >= 10) && (difficulty <= 19))
 		{
 			ApplicationModel.RankedMode = RankedMode.NoPower;
 			difficulty -= 10;
-			CreditsModalPanel.Instance().ChoiceNewRankedGrid("RankedNoPower", "RankedNoPowerDescription", 100, PayAndLoadNewSudoku, difficulty);
+			CreditsModalPanel.Instance().ChoiceNewRankedGrid("RankedNoPower", "RankedNoPowerDescription", CreditManager.COST_RANKED_NO_POWER, PayAndLoadNewSudoku, difficulty);
 		}
 		else
 		{

@@ -65,21 +65,21 @@ public class PowerScript : MonoBehaviour, IPointerClickHandler
                 images.Add("Sprites/Help/verification_1");
                 images.Add("Sprites/Help/verification_2");
                 images.Add("Sprites/Help/verification_3");
-                CreditsModalPanel.Instance().Choice("Power1Title", "Power1Description", images, 50, Power1);
+                CreditsModalPanel.Instance().Choice("Power1Title", "Power1Description", images, CreditManager.COST_POWER_1, Power1);
                 break;
             case PowerCommands.Power2:
                 Power2Manager.PreLoad();
 
                 images.Add("Sprites/Help/possibilities_0");
                 images.Add("Sprites/Help/possibilities_1");
-                CreditsModalPanel.Instance().Choice("Power2Title", "Power2Description", images, 100, Power2);
+                CreditsModalPanel.Instance().Choice("Power2Title", "Power2Description", images, CreditManager.COST_POWER_2, Power2);
                 break;
             case PowerCommands.Power3:
                 Power3Manager.PreLoad();
 
                 images.Add("Sprites/Help/solution_0");
                 images.Add("Sprites/Help/solution_1");
-                CreditsModalPanel.Instance().Choice("Power3Title", "Power3Description", images, 100, Power3);
+                CreditsModalPanel.Instance().Choice("Power3Title", "Power3Description", images, CreditManager.COST_POWER_3, Power3);
                 break;
             case PowerCommands.Power4:
                 if (NumberScript.CurrentCell != null && NumberScript.CurrentCell.GetNumbersDisplayed().Count == 1)
@@ -121,7 +121,7 @@ public class PowerScript : MonoBehaviour, IPointerClickHandler
     private void Power3()
     {
         if (NumberScript.CurrentCell != null && NumberScript.CurrentCell.GetNumbersDisplayed().Count != 1 &&
-            CreditManager.Instance.TryRemoveCredits(100))
+            CreditManager.Instance.TryRemoveCredits(CreditManager.COST_POWER_3))
         {
             Power3Manager.WaitLoadAndApply();
         }
@@ -129,7 +129,7 @@ public class PowerScript : MonoBehaviour, IPointerClickHandler
 
     private void Power2()
     {
-        if (CreditManager.Instance.TryRemoveCredits(100))
+        if (CreditManager.Instance.TryRemoveCredits(CreditManager.COST_POWER_2))
         {
             Power2Manager.WaitLoadAndApply();
         }
@@ -137,7 +137,7 @@ public class PowerScript : MonoBehaviour, IPointerClickHandler
 
     private void Power1()
     {
-        if (CreditManager.Instance.TryRemoveCredits(50))
+        if (CreditManager.Instance.TryRemoveCredits(CreditManager.COST_POWER_1))
         {
             Power1Manager.WaitLoadAndApply();
         }

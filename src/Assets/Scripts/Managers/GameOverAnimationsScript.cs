@@ -177,7 +177,7 @@ public class GameOverAnimationsScript : MonoBehaviour
 
         if (ApplicationModel.Mode == Mode.Creation)
         {
-            TimeMalusText.text = ApplicationModel.CreationNbErrors + " x " + 30;
+            TimeMalusText.text = ApplicationModel.CreationNbErrors + " x " + ApplicationModel.CreationErrorTimeMalus;
 
             if (!string.IsNullOrEmpty(TimeMalusText.text))
             {

@@ -47,9 +47,9 @@ public abstract class CreditManagerBase
 
     public int GetTotalRewardTimeAttack()
     {
-        int fixedPartOfReward = (int)(4 * Math.Pow(1.5, ApplicationModel.TimeAttackLevel));
-        if (fixedPartOfReward > 9999) //See CreditsIconScript.SetCredits
-            fixedPartOfReward = 9999;
+        int fixedPartOfReward = (int)(CreditManager.REWARD_TIME_ATTACK_PER_LEVEL * Math.Pow(1.5, ApplicationModel.TimeAttackLevel));
+        if (fixedPartOfReward > CreditManager.REWARD_TIME_ATTACK_MAX) //See CreditsIconScript.SetCredits
+            fixedPartOfReward = CreditManager.REWARD_TIME_ATTACK_MAX;
         _lastWonCreditsContainer = new RewardOrigins(fixedPartOfReward, GetRandomReward(fixedPartOfReward), null, false);
         return _lastWonCreditsContainer.GetTotalReward();
     }
