@@ -339,11 +339,11 @@ public static class Grid
             cellsSetsY.Add(tempY);
         }
 
-        return ReduceGrid3(cellsSetsX, cellsSetsY, 0, newGrid);
+        return ReduceGridRecursive(cellsSetsX, cellsSetsY, 0, newGrid);
        
     }
 
-    private static GridObject ReduceGrid3(List<List<int>> startingCellsX, List<List<int>> startingCellsY, int iteration, GridObject gridToReduce)
+    private static GridObject ReduceGridRecursive(List<List<int>> startingCellsX, List<List<int>> startingCellsY, int iteration, GridObject gridToReduce)
     {
         List<List<int>> cellsSetsX = new List<List<int>>();
         List<List<int>> cellsSetsY = new List<List<int>>();
@@ -401,8 +401,8 @@ public static class Grid
         else
         {
 
-            List<List<int>> temp1 = new List<List<int>>();
-            List<List<int>> temp2 = new List<List<int>>();
+            List<List<int>> joinedSetsX = new List<List<int>>();
+            List<List<int>> joinedSetsY = new List<List<int>>();
             List<List<int>> splitters = new List<List<int>>();
 
  
@@ -476,12 +476,12 @@ public static class Grid
 
 
                         bool joinedListIsEqual = false;
-                        for (int k = 0; k < temp1.Count; k++)
+                        for (int k = 0; k < joinedSetsX.Count; k++)
                         {
                             bool valueAreEqual = true;
-                            for (int l = 0; l < temp1[k].Count; l++)
+                            for (int l = 0; l < joinedSetsX[k].Count; l++)
                             {
-                                if (temp1[k][l] != joinedListX[l] || temp2[k][l] != joinedListY[l])
+                                if (joinedSetsX[k][l] != joinedListX[l] || joinedSetsY[k][l] != joinedListY[l])
                                 {
                                     valueAreEqual = false;
                                 }
@@ -496,8 +496,8 @@ public static class Grid
                         }
                         if (!joinedListIsEqual)
                         {
-                            temp1.Add(joinedListX);
-                            temp2.Add(joinedListY);
+                            joinedSetsX.Add(joinedListX);
+                            joinedSetsY.Add(joinedListY);
                             splitters.Add(new List<int>());
                         }
                     }
@@ -511,8 +511,8 @@ public static class Grid
             {
                 if (splitters[i].Count == (iteration - 1))
                 {
-                    cellsSetsX.Add(temp1[i]);
-                    cellsSetsY.Add(temp2[i]);
+                    cellsSetsX.Add(joinedSetsX[i]);
+                    cellsSetsY.Add(joinedSetsY[i]);
                 }
             }
 
@@ -550,7 +550,7 @@ public static class Grid
 
         if (validSetsX.Count > 1)
         {
-            return ReduceGrid3(validSetsX, validSetsY, iteration += 1, gridToReduce);
+            return ReduceGridRecursive(validSetsX, validSetsY, iteration += 1, gridToReduce);
         }
         else if (validSetsX.Count == 1)
         {

@@ -272,15 +272,13 @@ public static class GridHelper
 	{
 		for (int poss = 1; poss < 10; poss++)
 		{
-			for (int xyz = 0; xyz < 9; xyz++)
+			for (int row = 0; row < 9; row++)
 			{
 				int totalPossibility = 0;
-				int lastRow = 0;
 				for (int i = 0; i < 9; i++)
 				{
-					if (grid[xyz, i].Possibilities.Contains(poss))
+					if (grid[row, i].Possibilities.Contains(poss))
 					{
-						lastRow = i;
 						totalPossibility++;
 						break;
 					}
@@ -294,15 +292,13 @@ public static class GridHelper
 		#region cols
 		for (int poss = 1; poss < 10; poss++)
 		{
-			for (int xyz = 0; xyz < 9; xyz++)
+			for (int col = 0; col < 9; col++)
 			{
 				int totalPossibility = 0;
-				int lastCol = 0;
 				for (int i = 0; i < 9; i++)
 				{
-					if (grid[i, xyz].Possibilities.Contains(poss))
+					if (grid[i, col].Possibilities.Contains(poss))
 					{
-						lastCol = i;
 						totalPossibility++;
 						break;
 					}
@@ -317,21 +313,17 @@ public static class GridHelper
 		#region blocks
 		for (int poss = 1; poss < 10; poss++)
 		{
-			for (int xyz = 0; xyz < 9; xyz++)
+			for (int block = 0; block < 9; block++)
 			{
 				int totalPossibility = 0;
-				int lastRow = 0;
-				int lastCol = 0;
-				int xBlock = (xyz%3)*3;
-				int yBlock = (xyz/3)*3;
+				int xBlock = (block%3)*3;
+				int yBlock = (block/3)*3;
 				for (int row = xBlock; row < xBlock + 3 && totalPossibility == 0; row++)
 				{
 					for (int col = yBlock; col < yBlock + 3 && totalPossibility == 0; col++)
 					{
 						if (grid[row, col].Possibilities.Contains(poss))
 						{
-							lastRow = row;
-							lastCol = col;
 							totalPossibility++;
 						}
 					}
@@ -437,8 +429,8 @@ public static class GridHelper
 		colsInError = new List<int>();
 		rowsInError = new List<int>();
 		GridObject gridVersionned = gridObject.CurrentGrid.Clone();
-		GridObjectVersionned solutiuon;
-		var gridIsValid = Grid.TryFindSolution(out solutiuon, gridVersionned, 1);
+		GridObjectVersionned solution;
+		var gridIsValid = Grid.TryFindSolution(out solution, gridVersionned, 1);
 		if (!gridIsValid && gridObject.GridSolution != null)
 		{
 			for (int col = 0; col < 9; col++)

@@ -60,21 +60,21 @@ namespace Assets
 			_grid = new List<List<CellObject>>(9);
 			for (int col = 0; col < 9; col++)
 			{
-				var t = new List<CellObject>();
+				var column = new List<CellObject>();
 				for (int row = 0; row < 9; row++)
 				{
 					if (addDefaultInEmpty)
 					{
 						if (!copyGrid[col, row].IsStartingCell)
 						{
-							t.Add(new CellObject(true));
+							column.Add(new CellObject(true));
 						}
 						else
 						{
 							if (copyGrid[col, row].Count == 1)
 							{
-								t.Add(new CellObject(false));
-								t[row].Add(copyGrid[col, row][0]);
+								column.Add(new CellObject(false));
+								column[row].Add(copyGrid[col, row][0]);
 							}
 							else
 							{
@@ -84,10 +84,10 @@ namespace Assets
 					}
 					else
 					{
-						t.Add(copyGrid[col, row].Clone());
+						column.Add(copyGrid[col, row].Clone());
 					}
 				}
-				_grid.Add(t);
+				_grid.Add(column);
 			}
 		}
 
@@ -106,14 +106,14 @@ namespace Assets
 		public GridObject Clone()
 		{
 			var ret = new GridObject();
-			for (int xyz = 0; xyz < 9; xyz++)
+			for (int col = 0; col < 9; col++)
 			{
-				var t = new List<CellObject>();
-				for (int abc = 0; abc < 9; abc++)
+				var column = new List<CellObject>();
+				for (int row = 0; row < 9; row++)
 				{
-					t.Add(this[xyz, abc].Clone());
+					column.Add(this[col, row].Clone());
 				}
-				ret[xyz] = t;
+				ret[col] = column;
 			}
 			return ret;
 		}

@@ -6,9 +6,9 @@ namespace Assets
 	public class GridObjectVersionned
 	{
 		int _version;
-		int _version_in_error;
+		int _versionInError;
 		List<GridObject> _gridVersionned;
-		bool IN_ERROR; // Tell us if we submit an error submission
+		bool _inError; // Tell us if we submit an error submission
 		[System.ThreadStatic]
 		static System.Random _rand;
 
@@ -53,8 +53,8 @@ namespace Assets
 		private void Initialize()
 		{
 			_version = 0;
-			_version_in_error = 0;
-			IN_ERROR = false;
+			_versionInError = 0;
+			_inError = false;
 			ChosenNumber = new List<int>();
 			ChosenX = new List<int>();
 			ChosenY = new List<int>();
@@ -117,20 +117,20 @@ namespace Assets
 		/// <returns>false if it's not possible to revert anymore : we reached the initial state</returns>
 		internal bool TryHandleError()
 		{
-			if (!IN_ERROR)
+			if (!_inError)
 			{
-				IN_ERROR = true;
-				_version_in_error = _version - 1;
+				_inError = true;
+				_versionInError = _version - 1;
 			}
 			else
 			{
-				_version_in_error--;
+				_versionInError--;
 			}
-			if (Version == 0 || _version_in_error < 0)
+			if (Version == 0 || _versionInError < 0)
 			{
 				return false;
 			}
-			while (_version != _version_in_error && _version > 0)
+			while (_version != _versionInError && _version > 0)
 			{
 				Remove(_version);
 				DecreaseVersionNumber();
@@ -293,7 +293,7 @@ namespace Assets
 				
 		internal void StopErrorStatus()
 		{
-			IN_ERROR = false;
+			_inError = false;
 		}
 
 		internal void ChooseNextXAndY(int xCell, int yCell)
