@@ -96,11 +96,11 @@ public class MemoryActionManager
                 StartAddingMemoryAction();
             }
 
-            List<int> mtyList = new List<int>();
+            List<int> emptyList = new List<int>();
             List<int> numbersList = new List<int>();
             numbersList.AddRange(numbers);
 
-            MemoryActionData actionClearData = new MemoryActionData(GridAction.Clear, x, y, mtyList);
+            MemoryActionData actionClearData = new MemoryActionData(GridAction.Clear, x, y, emptyList);
             MemoryActionData actionSetAllData = new MemoryActionData(wasMaximized ? GridAction.ReplaceMaxi : GridAction.ReplaceMini, x, y, numbersList);
 
             _memoryActionsNext[GetMemorySlot(_currentMaxMemorySlot)].Add(actionClearData);

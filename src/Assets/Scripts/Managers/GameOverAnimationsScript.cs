@@ -52,10 +52,10 @@ public class GameOverAnimationsScript : MonoBehaviour
         _timeCurrentNumbers = new List<int>();
         foreach (Image timeImage in _timeImages)
         {
-            int randInt = 0;
-            _timeCurrentNumbers.Add(randInt);
-            timeImage.sprite = _numberSprites[randInt];
-            timeImage.color = CellAnimationObjects.GetNumberColor(randInt, 1f);
+            int startNumber = 0;
+            _timeCurrentNumbers.Add(startNumber);
+            timeImage.sprite = _numberSprites[startNumber];
+            timeImage.color = CellAnimationObjects.GetNumberColor(startNumber, 1f);
             _timeColors.Add(new ColorAnimator(1f));
         }
 
@@ -68,10 +68,10 @@ public class GameOverAnimationsScript : MonoBehaviour
         _creditCurrentNumbers = new List<int>();
         foreach (Image creditImage in _creditImages)
         {
-            int randInt = 0;
-            _creditCurrentNumbers.Add(randInt);
-            creditImage.sprite = _numberSprites[randInt];
-            creditImage.color = CellAnimationObjects.GetNumberColor(randInt, 1f);
+            int startNumber = 0;
+            _creditCurrentNumbers.Add(startNumber);
+            creditImage.sprite = _numberSprites[startNumber];
+            creditImage.color = CellAnimationObjects.GetNumberColor(startNumber, 1f);
             _creditColors.Add(new ColorAnimator(1f));
         }
 

@@ -27,7 +27,6 @@ public class SpotlightAnimationManager
     {
 
         _spotLights = new List<SpotLight>();
-        List<Vector3> _offsetCircle = new List<Vector3>();
         for(int i=0; i<_nbSpots; i++)
         {
             GameObject gameObject = UnityEngine.Object.Instantiate(prefab);
@@ -75,7 +74,6 @@ public class SpotlightAnimationManager
 
     public void Animation_GoCenter()
     {
-        List<Vector3> _offsetCircle = new List<Vector3>();
         for (int i = 0; i < _nbSpots; i++)
         {
             float angle = i * 1f / _nbSpots * 2f * Mathf.PI;

@@ -66,7 +66,7 @@ public class ExtendedGridObject
 
     private List<List<bool>> CloneCurrentGridOneNumberMaximized()
     {
-        List<List<bool>> ltemp = new List<List<bool>>();
+        List<List<bool>> clone = new List<List<bool>>();
         for(int i=0; i<9; ++i)
         {
             List<bool> row = new List<bool>();
@@ -74,9 +74,9 @@ public class ExtendedGridObject
             {
                 row.Add(CurrentGridOneNumberMaximized[i][j]);
             }
-            ltemp.Add(row);
+            clone.Add(row);
         }
-        return ltemp;
+        return clone;
     }
 
     internal ExtendedGridObject Clone()

@@ -163,7 +163,7 @@ public class Cell
         {
             for (int i = 0; i < newNumbers.Count; i++)
             {
-                AddNumber(newNumbers[i], writeNumberMode == WriteNumberMode.NeverSwitchToMaximize ? true : false);
+                AddNumber(newNumbers[i], writeNumberMode == WriteNumberMode.NeverSwitchToMaximize);
             }
         }
         GridScript.Instance.DisableSameNumberSelection = false;
